@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs a package round: a suitcase at one random place, then a destination at a different place.
+/// It tracks guards so they can be cleared.
+/// </summary>
+public class PackageEvent : MonoBehaviour {
+	public Transform[] packagePlaces;
+	public GameObject[] suitCases;
+	public GameObject spawnedItem;
+	int maxEnemies;
+
+	public GameObject theDestination;
+
+	int wichPlace;
+	int destNumber;
+	public List<GameObject> spawnedEnemies = new List<GameObject>();
+	bool EarlyQuitbool;
+
+	public void StartPackageRound()
+	{
+		EarlyQuitbool = false;
+		wichPlace = Random.Range (0, packagePlaces.Length - 1);
+		spawnedItem = Instantiate (suitCases[Random.Range(0, suitCases.Length - 1)], packagePlaces [wichPlace].transform.position, packagePlaces [wichPlace].transform.rotation) as GameObject;
+	}
+	public void Destination()
+	{
+		destNumber = Random.Range (0, packagePlaces.Length - 1);
+		// Rerolls by recursion until the destination differs from the pickup place.
+		if (destNumber == wichPlace) {
+			Destination ();
+		} else {
+			Instantiate (theDestination, packagePlaces [destNumber].transform.position, packagePlaces [destNumber].transform.rotation);
+		}
+	}
+
+	public void EndPackageRound() {
+		// Guards may already be destroyed, so null entries are skipped.
+		for (int i = 0; i < spawnedEnemies.Count; i++) {
+			if(spawnedEnemies[i] != null)
+			{
+				Destroy(spawnedEnemies[i]);
+			}
+		}
+		spawnedEnemies.Clear ();
+		// An early quit clears the guards without the mission reward.
+		if (!EarlyQuitbool) {
+			Player.instance.FinishMission_Package ();
+		}
+	}
+
+	public void EarlyQuit()
+	{
+		EarlyQuitbool = true;
+		// An early quit also removes the uncollected suitcase.
+		Destroy(spawnedItem);	
+		EndPackageRound ();
+	}
+}
