@@ -140,8 +140,10 @@ public class MainManager : MonoBehaviour
         while (a < TrafficCars.Length)
         {
             TrafficCars[a].GetComponent<AiManager>().AIcars = TrafficCars;
+            TrafficCars[a].GetComponent<AiManager>().CarID = a;
             a++;
         }
+        foreach (GameObject Pedestrian in TrafficPedestrians) Pedestrian.GetComponent<AiManager>().AIPedestrians = TrafficPedestrians;
         yield return new WaitForSeconds(1);
         // Loading waits one second, so objects that register during startup exist before the save
         // is applied.

@@ -186,8 +186,7 @@ public class Player : MonoBehaviour {
     }
 
     /// <summary>
-    /// Works only on DrivableCar, the car most recently spawned or taken over; an owned car entered
-    /// through the list is not the one disabled here.
+    /// Works on DrivableCar, the car last entered.
     /// </summary>
     public void ExitCar() { //OnlyDrivableCars
         MMap.m_Target = this.gameObject;
@@ -210,6 +209,7 @@ public class Player : MonoBehaviour {
 	}
 
     public void EnterCar(GameObject Car) {
+        DrivableCar = Car;
         MMap.m_Target = Car;
         RCCcam.playerCar = Car.GetComponent<Transform>();
         RCCcam.playerRigid = Car.GetComponent<Rigidbody>();
@@ -316,9 +316,9 @@ public class Player : MonoBehaviour {
     public void ReviveCharacter() {
         if (MainManager.instance.SoftCurrency >= 100) {
             MainManager.instance.PlayerDiedPop.SetActive(false);
+            Health = 100;
             MainManager.instance.AddSoftCurrency(-100);
             MainManager.instance.Paused = false;
-            Health = 100;
             if (Analytics.gua != null) { Analytics.gua.sendEventHit("Events", "Player", "Revived", 0); }
         } else {
             MainManager.instance.ShowNotEnoughMoneyPOP();
@@ -369,7 +369,7 @@ public class Player : MonoBehaviour {
     }
 
     /// <summary>
-    /// Picks the nearest distance marker that belongs to a hood with HoodTeam 2, measured from the
+    /// Picks the nearest distance marker that belongs to a hood, measured from the
     /// third-person camera. The hood number is then read from the first AiCombat child of that
     /// marker's parent. CurrentHood stays the same if nothing matches.
     /// </summary>
@@ -377,7 +377,7 @@ public class Player : MonoBehaviour {
         GameObject ClosestDistanceObject = null;
         float ClosestDistance = Mathf.Infinity;
         foreach (GameObject HAD in MainManager.instance.HoodAreasDistanceGOs) { //Get all Distance game objects
-            if (HAD.transform.parent.GetComponent<HoodControl>().HoodTeam == 2) { //if its player hood
+            if (HAD.transform.parent.GetComponent<HoodControl>() != null) { //if its a hood
                 float ObjectDistance = Vector3.Distance(HAD.transform.position, TPCcam.transform.position);//distance between player and object
                 if (ObjectDistance < ClosestDistance) {
                     ClosestDistanceObject = HAD;

@@ -1,0 +1,504 @@
+// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Behaviour,
+// MonoBehaviour, ScriptableObject, coroutine yields, Time, Debug and the script attributes.
+// The lifecycle, cloning and the frame loop behind them live in Host.cs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Base of every engine object. A destroyed object compares equal to null and converts to
+	/// false, as in Unity.
+	/// </summary>
+	public class Object
+	{
+		static int nextId;
+		[NonSerialized] internal int id = ++nextId;
+		[NonSerialized] internal bool destroyed;
+		string m_Name = string.Empty;
+
+		public string name { get { return GetName(); } set { SetName(value); } }
+		internal virtual string GetName() { return m_Name; }
+		internal virtual void SetName(string value) { m_Name = value; }
+
+		public int GetInstanceID() { return id; }
+
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		internal static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
+
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xNull = (object)x == null, yNull = (object)y == null;
+			if (xNull && yNull)
+				return true;
+			if (yNull)
+				return !Alive(x);
+			if (xNull)
+				return !Alive(y);
+			return ReferenceEquals(x, y);
+		}
+
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+		public static implicit operator bool(Object o) { return Alive(o); }
+
+		public override bool Equals(object other)
+		{
+			if (other == null)
+				return !Alive(this);
+			Object o = other as Object;
+			return (object)o != null && this == o;
+		}
+
+		public override int GetHashCode() { return id; }
+
+		internal Object CloneAsset()
+		{
+			Object copy = (Object)MemberwiseClone();
+			copy.id = ++nextId;
+			copy.destroyed = false;
+			copy.name = name + "(Clone)";
+			return copy;
+		}
+
+		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, true, true, position, rotation); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Instantiate(original, parent, true, true, position, rotation); }
+		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+
+		/// <summary>Destroys at the end of the frame, or t seconds of game time later.</summary>
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
+		public static void DontDestroyOnLoad(Object target) { }
+
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			T[] found = FindObjectsOfType<T>();
+			return found.Length > 0 ? found[0] : null;
+		}
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			Object[] found = FindObjectsOfType(typeof(T));
+			T[] result = new T[found.Length];
+			Array.Copy(found, result, found.Length);
+			return result;
+		}
+		/// <summary>Objects on active scene objects only (never prefabs).</summary>
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject go in Engine.objects)
+			{
+				if (!go.activeInHierarchy)
+					continue;
+				if (type.IsInstanceOfType(go))
+					found.Add(go);
+				foreach (Component c in go.components)
+					if (type.IsInstanceOfType(c) && Alive(c))
+						found.Add(c);
+			}
+			return found.ToArray();
+		}
+	}
+
+	public sealed class GameObject : Object
+	{
+		[NonSerialized] internal List<Component> components = new List<Component>();
+		/// <summary>Set on a root that Host.Prefab took out of the scene.</summary>
+		[NonSerialized] internal bool asset;
+		/// <summary>activeInHierarchy as the lifecycle last saw it.</summary>
+		[NonSerialized] internal bool activeCache;
+		bool m_Active = true;
+		string m_Tag = "Untagged";
+		int m_Layer;
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name) : this(true)
+		{
+			this.name = name;
+			activeCache = true;
+			Engine.objects.Add(this);
+		}
+
+		internal GameObject(bool withTransform)
+		{
+			Transform t = new Transform();
+			t.go = this;
+			components.Add(t);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public string tag { get { return m_Tag; } set { m_Tag = value; } }
+		public int layer { get { return m_Layer; } set { m_Layer = value; } }
+		public bool activeSelf { get { return m_Active; } }
+
+		/// <summary>Active itself and all parents, and in the scene (a prefab never is).</summary>
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || !m_Active)
+					return false;
+				Transform p = transform.m_Parent;
+				return p == null ? !asset : p.go.activeInHierarchy;
+			}
+		}
+
+		/// <summary>Active itself and all parents, in the scene or not.</summary>
+		internal bool ActiveChain
+		{
+			get
+			{
+				Transform p = transform.m_Parent;
+				return m_Active && ((object)p == null || p.go.ActiveChain);
+			}
+		}
+
+		internal bool InScene
+		{
+			get
+			{
+				Transform r = transform;
+				while ((object)r.m_Parent != null)
+					r = r.m_Parent;
+				return !r.go.asset && !destroyed;
+			}
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_Active == value)
+				return;
+			m_Active = value;
+			Engine.Refresh(this);
+		}
+
+		public bool CompareTag(string tag) { return m_Tag == tag; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		/// <summary>On an active object, Awake and OnEnable run at once, as in Unity.</summary>
+		public Component AddComponent(Type componentType)
+		{
+			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (t != null && !t.IsAbstract && GetComponent(t) == null)
+						AddComponent(t);
+			Component c = (Component)Activator.CreateInstance(componentType, true);
+			c.go = this;
+			components.Add(c);
+			Engine.Register(c);
+			Engine.Sync(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components)
+				if (type.IsInstanceOfType(c) && Alive(c))
+					return c;
+			return null;
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in components)
+				if (c is T && Alive(c))
+					list.Add((T)(object)c);
+			return list.ToArray();
+		}
+
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			T[] all = GetComponentsInChildren<T>(includeInactive);
+			return all.Length > 0 ? all[0] : default(T);
+		}
+
+		/// <summary>This object and its descendants, depth first; inactive ones only when asked.</summary>
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> list = new List<T>();
+			CollectInChildren(this, includeInactive, list);
+			return list.ToArray();
+		}
+
+		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> list)
+		{
+			if (!includeInactive && !go.ActiveChain)
+				return;
+			foreach (Component c in go.components)
+				if (c is T && Alive(c))
+					list.Add((T)(object)c);
+			foreach (Transform child in go.transform.m_Children.ToArray())
+				CollectInChildren(child.go, includeInactive, list);
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; (object)t != null; t = t.m_Parent)
+			{
+				T c = t.go.GetComponent<T>();
+				if (c != null)
+					return c;
+			}
+			return default(T);
+		}
+
+		/// <summary>An active scene object by name, or by a path such as "Parent/Child".</summary>
+		public static GameObject Find(string name)
+		{
+			string[] parts = name.Trim('/').Split('/');
+			foreach (GameObject go in Engine.objects)
+			{
+				if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy)
+					continue;
+				Transform t = go.transform;
+				int i = parts.Length - 2;
+				while (i >= 0 && (object)t.m_Parent != null && t.m_Parent.name == parts[i])
+				{
+					t = t.m_Parent;
+					i--;
+				}
+				if (i < 0 && (!name.StartsWith("/") || (object)t.m_Parent == null))
+					return go;
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in Engine.objects)
+				if (go.m_Tag == tag && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject go in Engine.objects)
+				if (go.m_Tag == tag && go.activeInHierarchy)
+					list.Add(go);
+			return list.ToArray();
+		}
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject go;
+
+		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return go.transform; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+		internal override string GetName() { return go.name; }
+		internal override void SetName(string value) { go.name = value; }
+
+		public bool CompareTag(string tag) { return go.CompareTag(tag); }
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return go.GetComponent(type); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value)
+					return;
+				m_Enabled = value;
+				Engine.Sync(this);
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return m_Enabled && go.activeInHierarchy; } }
+	}
+
+	/// <summary>
+	/// Script base. Message methods (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate,
+	/// OnDisable, OnDestroy, OnTrigger…, OnCollision…) are found by name, public or private.
+	/// </summary>
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool awoken, started, enableSent;
+
+		/// <summary>Runs the routine up to its first yield now; it stops when the object goes inactive.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (!go.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			Coroutine c = new Coroutine(this, routine);
+			Engine.routines.Add(c);
+			Engine.Step(c);
+			return c;
+		}
+
+		public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, r => r == routine); }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.root == routine); }
+		public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
+
+		/// <summary>Calls the named method after time seconds of game time.</summary>
+		public void Invoke(string methodName, float time)
+		{
+			if (Engine.FindMethod(GetType(), methodName) == null)
+			{
+				Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
+				return;
+			}
+			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time });
+		}
+
+		public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
+		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
+		public bool IsInvoking() { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this)); }
+		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	/// <summary>A running coroutine: a stack of enumerators and what it waits for.</summary>
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal readonly MonoBehaviour owner;
+		internal readonly IEnumerator root;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal bool done;
+		internal object waitFor;
+		internal int waitFrame;
+		internal float resumeTime;
+
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			this.owner = owner;
+			root = routine;
+			stack.Push(routine);
+		}
+	}
+
+	/// <summary>Waits that many seconds of game time.</summary>
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	/// <summary>The host's fixed frame step (fixedDeltaTime, scaled by timeScale) drives these.</summary>
+	public static class Time
+	{
+		public static float deltaTime { get; internal set; } = 0.02f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static float time { get; internal set; }
+		public static int frameCount { get; internal set; }
+		internal static double elapsed;
+	}
+
+	/// <summary>Every line goes to Host.Print.</summary>
+	public static class Debug
+	{
+		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+		public static void Log(object message) { Host.Print(Text(message)); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Host.Print("Warning: " + Text(message)); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Host.Print("Error: " + Text(message)); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+	}
+
+	public enum Space
+	{
+		World = 0,
+		Self = 1
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public sealed class HeaderAttribute : Attribute
+	{
+		public readonly string header;
+		public HeaderAttribute(string header) { this.header = header; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : Attribute
+	{
+		public readonly float min, max;
+		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class TooltipAttribute : Attribute
+	{
+		public readonly string tooltip;
+		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+	}
+}
