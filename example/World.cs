@@ -128,6 +128,11 @@ public static partial class GameScene
 		Agent("Pedestrian_1", new Vector3(-10, 0, 12), 90, 0);
 		Agent("Pedestrian_2", new Vector3(30, 0, 16), 270, 0);
 		Agent("Pedestrian_3", new Vector3(60, 0, 12), 90, 0);
+		// An idle bystander off the sidewalk: there half the time, facing anywhere.
+		AiManager bystander = Agent("Bystander", new Vector3(25, 0, 22), 0, 0);
+		bystander.ParkedOrIdle = true;
+		bystander.gameObject.AddComponent<RandomActivate>();
+		bystander.gameObject.AddComponent<RandomStartYRotation>();
 	}
 
 	// Four waypoint triggers at the corners, each facing and linked to the next, counter-clockwise
@@ -232,6 +237,7 @@ public static partial class GameScene
 		Trigger(destination, new Vector3(4, 3, 4));
 		destination.AddComponent<DestinationScript>();
 		destination.AddComponent<bl_MiniMapItem>().enabled = false;
+		Make("Marker", destination, Vector3.up * 3).AddComponent<RotationArroundZ>();
 
 		PackageEvent events = Root("PackagePlaces").AddComponent<PackageEvent>();
 		events.suitCases = new[] { Prefab(suitcase) };
@@ -243,7 +249,8 @@ public static partial class GameScene
 	}
 
 	// The old shootout south of the street: three EnemyGangsters, each with a pistol, a shotgun and
-	// a tommy gun (one shown at Start), a MuzzleFlash in each.
+	// a tommy gun (one shown at Start), a MuzzleFlash in each. They stand over 30 (their sight) from
+	// the street's middle, so they see the player only south of it.
 	static void BuildShootout()
 	{
 		GameObject area = Root("ShootoutArea", new Vector3(60, 0, -20));
@@ -251,11 +258,11 @@ public static partial class GameScene
 		ShootoutEnemies = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			Vector3 at = new Vector3(52 + 8 * i, 0, i == 1 ? -26 : -24);
+			Vector3 at = new Vector3(52 + 8 * i, 0, i == 1 ? -34 : -32);
 			GameObject e = ShootoutEnemies[i] = Make("EnemyGangster_" + (i + 1), area, at);
 			EnemyGangster enemy = e.AddComponent<EnemyGangster>();
 			// Below the sight ray's start (1.5 up), so the gangster's own box never blocks it.
-			enemy.Colliders = Make("Colliders", e, at);
+			enemy.Colliders = Make("Colliders", e, at, "EnemyRagdoll");
 			AddBox(enemy.Colliders, new Vector3(0.6f, 1.4f, 0.6f)).center = new Vector3(0, 0.7f, 0);
 			enemy.Character = Make("Character", e, at);
 			enemy.Character.AddComponent<Animator>();

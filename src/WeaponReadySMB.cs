@@ -186,6 +186,7 @@ public class WeaponReadySMB : CustomSMB
 					
 					MainManager.instance.SM.PlayBodyHit();
 					MainManager.instance.SpawnPooledImpactEffect(hit.point, _spawn.position, 4);
+					hit.transform.GetComponentInParent<EnemyGangster>().Damage(gunAtt.Damage);
 				}
 				else if(hit.transform.tag == "Player" && userInput.IsAI)
 				{
