@@ -219,8 +219,6 @@ public static partial class GameScene
 		GameObject go = Root(clip + "Sound");
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.clip = Clip(clip);
-		source.playOnAwake = true;
-		go.AddComponent<PlayOnAwake>();
 		go.AddComponent<DestroyAfterSeconds>().Seconds = 1;
 		return Prefab(go);
 	}
@@ -489,11 +487,4 @@ public class AimStateSMB : CustomSMB
 		if (inState)
 			ready.OnStateIK(animator, stateInfo, layerIndex);
 	}
-}
-
-/// <summary>Plays the object's AudioSource as it wakes: what AudioSource.playOnAwake does in Unity,
-/// which the engine stand-in keeps as a field only.</summary>
-public class PlayOnAwake : MonoBehaviour
-{
-	void Awake() { GetComponent<AudioSource>().Play(); }
 }

@@ -145,7 +145,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		/// <summary>A plain holder: nothing plays by itself.</summary>
+		/// <summary>Plays the clip each time its object becomes active.</summary>
 		public bool playOnAwake = true;
 		[NonSerialized] bool m_Playing;
 

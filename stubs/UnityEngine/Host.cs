@@ -282,6 +282,8 @@ namespace UnityEngine
 				if (go.activeInHierarchy != now)
 					return;
 				Sync(c);
+				if (now && c is AudioSource source && source.enabled && source.playOnAwake)
+					source.Play();
 				if (!now && c is MonoBehaviour mb)
 					StopRoutines(mb, r => true);
 			}
