@@ -39,15 +39,17 @@ public static partial class GameScene
 		Make("Spline1", cover, cover.transform.position).AddComponent<BezierSpline>();
 	}
 
-	// Hood_N is centred at x = -60 + 180 (N - 1): hood 1 is the player's (team 1), the others are
-	// enemy hoods (team 2). Three gangsters each, off the street at z = +-15.
+	// Hood_1..Hood_4 at x = -60, 120, -125, 300: hood 1 is the player's (team 1), the others are
+	// enemy hoods (team 2). Three gangsters each, off the street at z = +-15. The middle hoods (2
+	// and 3) stand within 130 of the spawn, so they stay on until their saved owner is applied.
 	static void BuildHoods()
 	{
 		Hoods = new GameObject[4];
 		HoodDistanceMarkers = new GameObject[4];
+		float[] xs = { -60, 120, -125, 300 };
 		for (int n = 1; n <= 4; n++)
 		{
-			Vector3 centre = new Vector3(-60 + 180 * (n - 1), 0, 0);
+			Vector3 centre = new Vector3(xs[n - 1], 0, 0);
 			GameObject hood = Hoods[n - 1] = Root("Hood_" + n, centre);
 			HoodControl control = hood.AddComponent<HoodControl>();
 			control.HoodDistrictNumber = n;
@@ -98,6 +100,8 @@ public static partial class GameScene
 		ai.AIbody = Make("AIbody", g, at);
 		ai.AIbody.AddComponent<SkinnedMeshRenderer>();
 		ai.ArrowTarget = Make("ArrowTarget", g, at + new Vector3(0, 2.5f, 0));
+		OnEnableSet0 zero = ai.ArrowTarget.AddComponent<OnEnableSet0>();
+		zero.Set_X_0 = zero.Set_Z_0 = true;
 		ai.ArrowTarget.SetActive(false);
 		for (int w = 1; w <= 3; w++)
 		{
