@@ -357,7 +357,9 @@ public static partial class GameScene
 		PlayerAtts atts = p.AddComponent<PlayerAtts>();
 		atts.Guns = new List<GameObject>();
 		atts.weaponHolders = new List<Transform>();
-		atts.RightHandHold = Make("RightHandHold", p, new Vector3(0.3f, 1.2f, 0.3f)).transform;
+		// Under a hand, so the gun's grip offsets that fixPosGunCoroutine sets are offsets from it.
+		GameObject hand = Make("RightHand", p, new Vector3(0.3f, 1.2f, 0.3f));
+		atts.RightHandHold = Make("RightHandHold", hand, hand.transform.position).transform;
 		atts.Arm = Make("Arm", p, new Vector3(0.35f, 1.4f, 0.45f)).transform;
 		atts.TargetSphere = input.mainCamera.Find("TargetSphere");
 

@@ -77,7 +77,7 @@ public static partial class GameScene
 		PlayerAtts atts = g.AddComponent<PlayerAtts>();
 		atts.weaponHolders = new List<Transform>();
 		atts.target = g.transform;
-		GameObject hand = Make("RightHandHold", g, at + new Vector3(0.3f, 1.2f, 0.3f));
+		GameObject hand = Make("RightHandHold", Make("RightHand", g, at + new Vector3(0.3f, 1.2f, 0.3f)), at + new Vector3(0.3f, 1.2f, 0.3f));
 		atts.RightHandHold = hand.transform;
 		// Above the capsule, so shots from the gun held there start outside the gangster's own collider.
 		atts.Arm = Make("Arm", g, at + new Vector3(0, 2, 0)).transform;
