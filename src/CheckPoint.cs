@@ -10,11 +10,11 @@ public class CheckPoint : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		raceEvent = GameObject.Find ("RaceCheckpoints").GetComponent<RaceEvent> ();
-		// This finds the timer by its clone name, so the race timer must already be instantiated.
-		timerScript = GameObject.Find ("RaceTimer(Clone)").GetComponent<TimerScript> ();
 	}
 	public void SetMarker()
 	{
+		// This finds the timer by its clone name, so each race's own timer gets the added time.
+		timerScript = GameObject.Find ("RaceTimer(Clone)").GetComponent<TimerScript> ();
 		GetComponent<bl_MiniMapItem> ().enabled = true;
 		GetComponent<bl_MiniMapItem> ().CreateIcon ();
 	}

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player's crosshair spread. Each shot widens currentSpace; it eases back to the drawn gun's
-/// crosshairCenterMinSpace and stays under its crosshairCenterMaxSpace.
+/// crosshairCenterMinSpace and stays under its crosshairCenterMaxSpace, and the aim point eases
+/// back at the gun's spreadRecoverSpeed.
 /// </summary>
 public class Crosshair : MonoBehaviour
 {
@@ -21,6 +22,9 @@ public class Crosshair : MonoBehaviour
 			GunAtt gunAtt = plAtts.cGun.GetComponent<GunAtt>();
 			currentSpace = Mathf.Lerp(currentSpace, gunAtt.crosshairCenterMinSpace, Time.deltaTime * gunAtt.crosshairBackSpeed);
 			currentSpace = Mathf.Min(currentSpace, gunAtt.crosshairCenterMaxSpace);
+			// The shots' spread on the aim point eases back onto the camera's axis.
+			Vector3 aim = plAtts.target.localPosition;
+			plAtts.target.localPosition = Vector3.Lerp(aim, new Vector3(0, 0, aim.z), gunAtt.spreadRecoverSpeed);
 		}
 	}
 }

@@ -31,7 +31,7 @@ public class PackageEvent : MonoBehaviour {
 		if (destNumber == wichPlace) {
 			Destination ();
 		} else {
-			Instantiate (theDestination, packagePlaces [destNumber].transform.position, packagePlaces [destNumber].transform.rotation);
+			spawnedItem = Instantiate (theDestination, packagePlaces [destNumber].transform.position, packagePlaces [destNumber].transform.rotation) as GameObject;
 		}
 	}
 
@@ -53,7 +53,7 @@ public class PackageEvent : MonoBehaviour {
 	public void EarlyQuit()
 	{
 		EarlyQuitbool = true;
-		// An early quit also removes the uncollected suitcase.
+		// An early quit also removes the uncollected suitcase, or the destination after the pickup.
 		Destroy(spawnedItem);	
 		EndPackageRound ();
 	}

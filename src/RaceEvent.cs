@@ -7,11 +7,13 @@ public class RaceEvent : MonoBehaviour {
 	public Collider nextCheckPoint;
 	public int checkNumber;
 	public int numberOfChecks;
+	int startChecks;
 	bool EarlyQuitbool;
 
 	void Awake () {
 		// Every child collider is a checkpoint, and all start hidden until picked.
 		checkPoints = gameObject.GetComponentsInChildren<Collider> ();
+		startChecks = numberOfChecks;
 		foreach (Collider c2 in checkPoints) {
 			c2.transform.gameObject.SetActive (false);
 		}
@@ -20,6 +22,7 @@ public class RaceEvent : MonoBehaviour {
 	{
 		
 		EarlyQuitbool = false;
+		numberOfChecks = startChecks;
 		raceTimer = Instantiate (timerPref, transform.position, transform.rotation) as GameObject;
 		NextCheckPoint ();
 	}
@@ -33,6 +36,8 @@ public class RaceEvent : MonoBehaviour {
 		checkPoints [checkNumber].GetComponent<CheckPoint> ().Invoke("SetMarker",0.1f);
 	}
 	public void EndRace() {
+		nextCheckPoint.GetComponent<bl_MiniMapItem> ().DestroyItem (true);
+		nextCheckPoint.gameObject.SetActive (false);
 		// Running out of time fails the race and pauses for the popup. Otherwise the race is won,
 		// and it is rewarded only when not quit early.
 		if (raceTimer.GetComponent<TimerScript>().timeLeft <= 0) {
