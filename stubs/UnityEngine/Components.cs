@@ -50,8 +50,6 @@ namespace UnityEngine
 				m_Materials[0] = value;
 			}
 		}
-
-		public Material[] materials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
 	}
 
 	public class MeshRenderer : Renderer
@@ -62,81 +60,26 @@ namespace UnityEngine
 	{
 	}
 
-	public class Shader : Object
-	{
-		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-
-		/// <summary>Any name gives a (blank) shader of that name.</summary>
-		public static Shader Find(string name)
-		{
-			if (!found.TryGetValue(name, out Shader s))
-				found[name] = s = new Shader { name = name };
-			return s;
-		}
-	}
-
 	public class Material : Object
 	{
-		public Shader shader;
-		public Color color = Color.white;
-
-		public Material(Shader shader) { this.shader = shader; }
-
-		public Material(Material source)
-		{
-			name = source.name;
-			shader = source.shader;
-			color = source.color;
-		}
-
 		/// <summary>Stand-in only: a blank material with that name.</summary>
 		public Material(string name) { this.name = name; }
 	}
 
-	public class Texture : Object
+	public class Texture2D : Object
 	{
-		public int width, height;
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
 	{
 		/// <summary>Stand-in only: a blank sprite with that name.</summary>
 		public Sprite(string name) { this.name = name; }
-
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			Sprite s = new Sprite(string.Empty);
-			s.texture = texture;
-			s.rect = rect;
-			return s;
-		}
 	}
 
 	public class AudioClip : Object
 	{
-		public float length = 1f;
-
 		/// <summary>Stand-in only: a silent clip with that name.</summary>
 		public AudioClip(string name) { this.name = name; }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			AudioClip c = new AudioClip(name);
-			c.length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-			return c;
-		}
 	}
 
 	/// <summary>The sound device's stand-in: playing prints "sound: &lt;clip name&gt;".</summary>
@@ -162,9 +105,7 @@ namespace UnityEngine
 
 		public void Stop() { m_Playing = false; }
 
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
+		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip == null)
 			{
@@ -184,15 +125,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A holder: Play and Stop only set isPlaying.</summary>
+	/// <summary>A holder: Play does nothing.</summary>
 	public class ParticleSystem : Component
 	{
-		[NonSerialized] bool m_Playing;
-
-		public bool isPlaying { get { return m_Playing; } }
-
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
+		public void Play() { }
 	}
 
 	public enum WrapMode
@@ -212,15 +148,13 @@ namespace UnityEngine
 	/// <summary>One clip's playback state inside an Animation.</summary>
 	public class AnimationState
 	{
-		public string name;
 		public AnimationClip clip;
 		public float time;
-		public float speed = 1f;
 	}
 
 	/// <summary>
 	/// Legacy animation: named clips (AddClip), Play, IsPlaying, GetClip, this[name]. Nothing is
-	/// animated; the last clip played counts as playing until Stop or another Play.
+	/// animated; the last clip played counts as playing until another Play.
 	/// </summary>
 	public class Animation : Behaviour
 	{
@@ -252,16 +186,12 @@ namespace UnityEngine
 				{
 					m_States = new Dictionary<string, AnimationState>();
 					for (int i = 0; i < m_Clips.Count; i++)
-						m_States[m_ClipNames[i]] = new AnimationState { name = m_ClipNames[i], clip = m_Clips[i] };
+						m_States[m_ClipNames[i]] = new AnimationState { clip = m_Clips[i] };
 				}
 				m_States.TryGetValue(name, out AnimationState s);
 				return s;
 			}
 		}
-
-		public bool isPlaying { get { return m_Playing != null; } }
-
-		public bool Play() { return clip != null && Play(clip.name); }
 
 		public bool Play(string animation)
 		{
@@ -277,17 +207,10 @@ namespace UnityEngine
 		}
 
 		public bool IsPlaying(string name) { return m_Playing == name; }
-
-		public void Stop()
-		{
-			m_Playing = null;
-		}
 	}
 
 	public enum AvatarIKGoal
 	{
-		LeftFoot = 0,
-		RightFoot = 1,
 		LeftHand = 2,
 		RightHand = 3
 	}
@@ -295,27 +218,20 @@ namespace UnityEngine
 	/// <summary>The state a layer is in; the stand-in has one plain state, "Base Layer.Default".</summary>
 	public struct AnimatorStateInfo
 	{
-		int m_FullPath, m_Name, m_Tag;
-		float m_Time;
+		int m_Name, m_Tag;
 
-		internal AnimatorStateInfo(string layer, string name, string tag, float normalizedTime)
+		internal AnimatorStateInfo(string name, string tag)
 		{
-			m_FullPath = Animator.StringToHash(layer + "." + name);
 			m_Name = Animator.StringToHash(name);
 			m_Tag = Animator.StringToHash(tag);
-			m_Time = normalizedTime;
 		}
 
-		public int fullPathHash { get { return m_FullPath; } }
 		public int shortNameHash { get { return m_Name; } }
 		public int tagHash { get { return m_Tag; } }
-		public float normalizedTime { get { return m_Time; } }
-		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_Name; }
-		public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
 	}
 
 	/// <summary>Behaviours on the Animator's state; the host adds them with Animator.AddBehaviour.</summary>
-	public abstract class StateMachineBehaviour : ScriptableObject
+	public abstract class StateMachineBehaviour : Object
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -330,14 +246,10 @@ namespace UnityEngine
 	/// </summary>
 	public class Animator : Behaviour
 	{
-		public bool applyRootMotion;
-		public float speed = 1f;
 		List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
 		[NonSerialized] Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-		[NonSerialized] Dictionary<int, int> m_Ints = new Dictionary<int, int>();
 		[NonSerialized] Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
 		[NonSerialized] internal bool entered;
-		[NonSerialized] internal float stateTime;
 		[NonSerialized] Vector3[] m_IKPosition = new Vector3[4];
 		[NonSerialized] Quaternion[] m_IKRotation = new Quaternion[4];
 		[NonSerialized] float[] m_IKPositionWeight = new float[4], m_IKRotationWeight = new float[4];
@@ -376,21 +288,14 @@ namespace UnityEngine
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { m_Bools.TryGetValue(id, out bool v); return v; }
 		public void SetTrigger(string name) { SetBool(name, true); }
-		public void SetTrigger(int id) { SetBool(id, true); }
-		public void ResetTrigger(string name) { SetBool(name, false); }
-		public void ResetTrigger(int id) { SetBool(id, false); }
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { m_Floats[id] = value; }
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { m_Floats.TryGetValue(id, out float v); return v; }
-		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public void SetInteger(int id, int value) { m_Ints[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { m_Ints.TryGetValue(id, out int v); return v; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo("Base Layer", "Default", string.Empty, stateTime);
+			return new AnimatorStateInfo("Default", string.Empty);
 		}
 
 		/// <summary>No transitions, so the next state is empty (all hashes 0).</summary>
@@ -415,12 +320,9 @@ namespace UnityEngine
 			if (!entered)
 			{
 				entered = true;
-				stateTime = 0f;
 				foreach (StateMachineBehaviour b in m_Behaviours.ToArray())
 					Engine.Guard(() => b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0));
 			}
-			else
-				stateTime += Time.deltaTime * speed;
 			foreach (StateMachineBehaviour b in m_Behaviours.ToArray())
 				Engine.Guard(() => b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0));
 			foreach (StateMachineBehaviour b in m_Behaviours.ToArray())

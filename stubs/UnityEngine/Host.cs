@@ -46,7 +46,6 @@ namespace UnityEngine
 			Time.time = 0f;
 			Time.elapsed = 0;
 			Time.frameCount = 0;
-			Time.timeScale = 1f;
 			Time.deltaTime = Time.fixedDeltaTime;
 			QuitRequested = false;
 			PlayerPrefs.Bind(prefsPath);
@@ -55,12 +54,12 @@ namespace UnityEngine
 		/// <summary>
 		/// One frame of 0.02 s: Start for new behaviours, FixedUpdate, trigger and collision
 		/// messages, Update, coroutines, invokes, LateUpdate, Animator behaviours, then destroys.
-		/// Keys and buttons pressed before it are down during it.
+		/// Keys pressed before it are down during it.
 		/// </summary>
 		public static void Frame()
 		{
 			Time.frameCount++;
-			Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
+			Time.deltaTime = Time.fixedDeltaTime;
 			Time.elapsed += Time.deltaTime;
 			Time.time = (float)Time.elapsed;
 			Input.BeginFrame();
@@ -80,7 +79,7 @@ namespace UnityEngine
 			Engine.routines.RemoveAll(r => r.done);
 		}
 
-		/// <summary>Frames until that much time (unscaled) has passed; stops early on Quit.</summary>
+		/// <summary>Frames until that much time has passed; stops early on Quit.</summary>
 		public static void Run(float seconds)
 		{
 			int frames = (int)Math.Ceiling(seconds / Time.fixedDeltaTime - 1E-4);
@@ -90,9 +89,6 @@ namespace UnityEngine
 
 		/// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
 		public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
-
-		/// <summary>Input.GetButtonDown(name) is true during the next frame only.</summary>
-		public static void PressButton(string name) { Input.pendingButtons.Add(name); }
 
 		/// <summary>Resources.Load(path[, type]) returns it.</summary>
 		public static void RegisterResource(string path, Object asset) { Resources.assets[path] = asset; }
@@ -492,7 +488,7 @@ namespace UnityEngine
 		/// A GameObject (or a component's GameObject) is copied with its whole hierarchy into the
 		/// scene as "name(Clone)"; other assets are copied as they are.
 		/// </summary>
-		internal static Object Instantiate(Object original, Transform parent, bool worldSpace, bool setPose, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original, bool setPose, Vector3 position, Quaternion rotation)
 		{
 			if (!Object.Alive(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -509,17 +505,12 @@ namespace UnityEngine
 
 			// The copied fields hold the source's local pose.
 			Transform t = clone.transform;
-			if ((object)parent != null)
-			{
-				t.m_Parent = parent;
-				parent.m_Children.Add(t);
-			}
 			if (setPose)
 			{
 				t.position = position;
 				t.rotation = rotation;
 			}
-			else if ((object)parent == null || worldSpace)
+			else
 			{
 				t.position = source.transform.position;
 				t.rotation = source.transform.rotation;

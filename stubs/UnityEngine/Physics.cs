@@ -6,55 +6,30 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
-	}
-
 	[Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
 		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotationZ = 64
 	}
 
 	/// <summary>A holder: forces and torques added are summed in addedForce / addedTorque.</summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
 		public RigidbodyConstraints constraints;
 		/// <summary>Stand-in only: the sum of every force added.</summary>
 		public Vector3 addedForce;
 		/// <summary>Stand-in only: the sum of every torque added.</summary>
 		public Vector3 addedTorque;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { addedForce += force; }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { addedTorque += torque; }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-		{
-			Vector3 d = transform.position - explosionPosition;
-			if (d.magnitude <= explosionRadius)
-				AddForce(d.normalized * explosionForce, mode);
-		}
+		public void AddForce(Vector3 force) { addedForce += force; }
+		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force)); }
+		public void AddTorque(Vector3 torque) { addedTorque += torque; }
+		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque)); }
 	}
 
 	public class Collider : Component
@@ -76,8 +51,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		public Bounds bounds { get { return Shape().box; } }
 
 		internal virtual PhysicsShape Shape() { return PhysicsShape.Point(transform.position); }
 
@@ -143,41 +116,31 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		internal Vector3 m_Point, m_Normal;
-		internal Collider m_This, m_Other;
+		internal Vector3 m_Point;
 
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
 	}
 
 	/// <summary>What the other side of a collision looks like to one side.</summary>
 	public class Collision
 	{
 		internal Collider m_Collider;
-		internal Vector3 m_RelativeVelocity;
 		internal ContactPoint[] m_Contacts;
 
-		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
 		/// <summary>The other Rigidbody's object if it has one, else the other collider's.</summary>
 		public GameObject gameObject { get { Rigidbody r = rigidbody; return r != null ? r.gameObject : m_Collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 	}
 
 	public struct RaycastHit
 	{
-		internal Vector3 m_Point, m_Normal;
+		internal Vector3 m_Point;
 		internal float m_Distance;
 		internal Collider m_Collider;
 
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public Collider collider { get { return m_Collider; } }
+		public Vector3 point { get { return m_Point; } }
+		public float distance { get { return m_Distance; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		/// <summary>The hit Rigidbody's transform if there is one, else the collider's.</summary>
 		public Transform transform
@@ -195,29 +158,9 @@ namespace UnityEngine
 		/// <summary>All layers but Ignore Raycast.</summary>
 		public const int DefaultRaycastLayers = ~4;
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction, maxDistance, layerMask, out _);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out _);
-		}
-
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(start, end - start, (end - start).magnitude, layerMask, out _);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
@@ -241,14 +184,13 @@ namespace UnityEngine
 			{
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.gameObject.activeInHierarchy)
 					continue;
-				if (c.Shape().Ray(origin, dir, out float t, out Vector3 n) && t <= best)
+				if (c.Shape().Ray(origin, dir, out float t) && t <= best)
 				{
 					best = t;
 					found = true;
 					hit.m_Collider = c;
 					hit.m_Distance = t;
 					hit.m_Point = origin + dir * t;
-					hit.m_Normal = n;
 				}
 			}
 			return found;
@@ -349,11 +291,9 @@ namespace UnityEngine
 			object arg = other;
 			if (!trigger)
 			{
-				Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-				Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
 				Vector3 p = other.Shape().box.ClosestPoint(self.Shape().box.center);
-				ContactPoint cp = new ContactPoint { m_Point = p, m_Normal = (self.transform.position - p).normalized, m_This = self, m_Other = other };
-				arg = new Collision { m_Collider = other, m_RelativeVelocity = vo - vs, m_Contacts = new[] { cp } };
+				ContactPoint cp = new ContactPoint { m_Point = p };
+				arg = new Collision { m_Collider = other, m_Contacts = new[] { cp } };
 			}
 			Engine.SendMessage(self.gameObject, message, arg);
 			Rigidbody body = self.attachedRigidbody;
@@ -425,16 +365,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Where a ray (unit dir) first enters the shape; false if it starts inside.</summary>
-		public bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+		public bool Ray(Vector3 o, Vector3 d, out float t)
 		{
 			t = 0;
-			normal = Vector3.zero;
 			if (isBox)
 			{
 				if (box.Contains(o))
 					return false;
 				float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-				int axis = 0;
 				for (int i = 0; i < 3; i++)
 				{
 					if (Math.Abs(d[i]) < 1E-9f)
@@ -451,29 +389,23 @@ namespace UnityEngine
 						t2 = s;
 					}
 					if (t1 > tmin)
-					{
 						tmin = t1;
-						axis = i;
-					}
 					tmax = Math.Min(tmax, t2);
 				}
 				if (tmin > tmax || tmin < 0)
 					return false;
 				t = tmin;
-				normal[axis] = d[axis] > 0 ? -1 : 1;
 				return true;
 			}
 			if (Distance(o) <= 0)
 				return false;
 			bool hit = false;
 			float best = float.PositiveInfinity;
-			Vector3 n = Vector3.zero;
 			foreach (Vector3 c in new[] { p0, p1 })
 			{
 				if (SphereRay(c, o, d, out float ts) && ts < best)
 				{
 					best = ts;
-					n = (o + d * ts - c).normalized;
 					hit = true;
 				}
 			}
@@ -492,14 +424,11 @@ namespace UnityEngine
 					if (tc >= 0 && h >= 0 && h <= len && tc < best)
 					{
 						best = tc;
-						Vector3 p = o + d * tc;
-						n = (p - (p0 + ax * h)).normalized;
 						hit = true;
 					}
 				}
 			}
 			t = best;
-			normal = n;
 			return hit;
 		}
 
