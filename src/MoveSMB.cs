@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Walks the character from Horizontal and Vertical and sets the animator's Speed. The player
-/// moves along the camera's moveReference, an AI along its own facing.
+/// moves along the camera's moveReference, an AI along its own facing. While the player aims it
+/// faces the view's yaw, so the gun sits on the camera's side; an AI turns itself (AiCombat).
 /// </summary>
 public class MoveSMB : CustomSMB
 {
@@ -22,6 +23,9 @@ public class MoveSMB : CustomSMB
 		// Only the reference's yaw counts, so looking up or down neither lifts nor slows the walk.
 		Vector3 input = Vector3.ClampMagnitude(new Vector3(userInput.Horizontal, 0, userInput.Vertical), 1);
 		animator.SetFloat("Speed", input.magnitude);
-		userInput.transform.position += Quaternion.Euler(0, moveReference.eulerAngles.y, 0) * input * moveSpeed * Time.deltaTime;
+		Quaternion yaw = Quaternion.Euler(0, moveReference.eulerAngles.y, 0);
+		if (!userInput.IsAI && animator.GetBool("Aim"))
+			userInput.transform.rotation = yaw;
+		userInput.transform.position += yaw * input * moveSpeed * Time.deltaTime;
 	}
 }

@@ -49,7 +49,7 @@ public class PlayerTests
 		Assert.DoesNotContain("Exception", p.Log);
 	}
 
-	/// <summary>Job 4: pick up, switch by menu, keys and cycling, aim, fire into a pedestrian, reload with R.</summary>
+	/// <summary>Job 4: pick up, switch by menu, keys and cycling, aim, fire into a pedestrian behind, reload with R.</summary>
 	[Fact]
 	public void Weapons()
 	{
@@ -68,8 +68,11 @@ public class PlayerTests
 		Assert.Equal("Colt", Gun.weaponName);
 		p.Do("key Alpha2", "wait 0.1");
 
+		// A close shot to the south, the view turned from the starting north: the player turns with it.
+		p.Do("axis HorizontalLook 180", "wait 0.02", "axis HorizontalLook 0", "wait 1");
 		GameObject ped = Find("Pedestrian_1");
-		ped.transform.position = new Vector3(0.1f, 0, 8);
+		ped.transform.position = new Vector3(-0.25f, 0, -3);
+		ped.transform.rotation = Quaternion.Euler(0, 180, 0);
 		p.Do("button Aim", "wait 0.1");
 		Assert.True(Play.Player.AimingControls.activeSelf);
 		Assert.False(Play.Player.JumpControl.activeSelf);
