@@ -13,8 +13,6 @@ public class CheckPoint : MonoBehaviour {
 	}
 	public void SetMarker()
 	{
-		// This finds the timer by its clone name, so each race's own timer gets the added time.
-		timerScript = GameObject.Find ("RaceTimer(Clone)").GetComponent<TimerScript> ();
 		GetComponent<bl_MiniMapItem> ().enabled = true;
 		GetComponent<bl_MiniMapItem> ().CreateIcon ();
 	}
@@ -22,6 +20,8 @@ public class CheckPoint : MonoBehaviour {
 	{
 		if(collider.CompareTag("PlayerCollider") && Player.instance.IsDriving)
 		{
+			// Passed before its marker is made, it gets none.
+			CancelInvoke ("SetMarker");
 			// While checks remain, each hit hides this checkpoint, picks the next one and adds 20
 			// seconds. At zero, the hit ends the race instead.
 			if (raceEvent.numberOfChecks != 0) {
@@ -31,6 +31,8 @@ public class CheckPoint : MonoBehaviour {
 
 				raceEvent.NextCheckPoint ();
 				raceEvent.numberOfChecks--;
+				// This finds the timer by its clone name, so the running race's timer gets the added time.
+				timerScript = GameObject.Find ("RaceTimer(Clone)").GetComponent<TimerScript> ();
 				timerScript.timeLeft += 20;
 			} else {
 				GetComponent<bl_MiniMapItem> ().DestroyItem (true);

@@ -36,6 +36,8 @@ public class RaceEvent : MonoBehaviour {
 		checkPoints [checkNumber].GetComponent<CheckPoint> ().Invoke("SetMarker",0.1f);
 	}
 	public void EndRace() {
+		// The checkpoint left goes off with its marker, also one not made yet.
+		nextCheckPoint.GetComponent<CheckPoint> ().CancelInvoke ("SetMarker");
 		nextCheckPoint.GetComponent<bl_MiniMapItem> ().DestroyItem (true);
 		nextCheckPoint.gameObject.SetActive (false);
 		// Running out of time fails the race and pauses for the popup. Otherwise the race is won,

@@ -265,7 +265,8 @@ public class MissionAndShopTests
 		NoException(p);
 	}
 
-	// Rule: a quit race leaves no checkpoint on; each later race has all its checks and adds to its own timer.
+	// Rule: a quit race leaves no checkpoint on; each later race has all its checks and adds to its own timer;
+	// a checkpoint the car stands in at the start counts at once, adds its 20 s and gets no marker.
 	[Fact]
 	public void RaceAfterAQuitRaceRunsAlike()
 	{
@@ -274,17 +275,34 @@ public class MissionAndShopTests
 		DriveThrough(p, race.nextCheckPoint.gameObject);
 		p.Do("click Player QuitMission_Race", "wait 0.1", "click MainManager CloseAllMenus");
 		Assert.DoesNotContain(race.checkPoints, c => c.gameObject.activeSelf);
-		for (int i = 0; i < 3; i++)
+		GameObject stoodIn = Go("CheckPoint_1");
+		int startsInside = 0;
+		for (int i = 0; i < 12 && (i < 3 || startsInside == 0); i++)
 		{
-			p.Do("click Player StartMission_Race", "wait 0.2", "click MainManager CloseAllMenus");
+			Play.Player.PlayerCar.transform.position = stoodIn.transform.position + Vector3.up * 0.5f;
+			p.Do("click Player StartMission_Race");
+			bool inside = race.nextCheckPoint.gameObject == stoodIn;
+			p.Do("wait 0.2", "click MainManager CloseAllMenus");
 			TimerScript timer = GameObject.Find("RaceTimer(Clone)").GetComponent<TimerScript>();
 			Assert.Single(race.checkPoints, c => c.gameObject.activeSelf);
-			Assert.Equal(2, race.numberOfChecks);
+			Assert.Single(race.checkPoints, c => bl_MiniMapItem.ItemsWithIcons.Contains(c.GetComponent<bl_MiniMapItem>()));
 			float left = timer.timeLeft;
-			DriveThrough(p, race.nextCheckPoint.gameObject);
-			Assert.InRange(timer.timeLeft, left + 19, left + 20);
+			if (inside)
+			{
+				startsInside++;
+				Assert.Equal(1, race.numberOfChecks);
+				Assert.InRange(left, 79, 80);
+			}
+			else
+			{
+				Assert.Equal(2, race.numberOfChecks);
+				DriveThrough(p, race.nextCheckPoint.gameObject);
+				Assert.InRange(timer.timeLeft, left + 19, left + 20);
+			}
 			p.Do("click Player QuitMission_Race", "wait 0.1", "click MainManager CloseAllMenus");
 		}
+		Assert.True(startsInside > 0);
+		NoException(p);
 	}
 
 	static ShopManager Shop { get { return ShopManager.instance; } }

@@ -343,6 +343,12 @@ namespace UnityEngine
 			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time });
 		}
 
+		/// <summary>Drops this behaviour's pending Invoke calls of the named method.</summary>
+		public void CancelInvoke(string methodName)
+		{
+			Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+		}
+
 		public static void print(object message) { Debug.Log(message); }
 	}
 
