@@ -159,6 +159,21 @@ public static class Program
 			if (t.gameObject.activeSelf && t.name != "HUD" && t.name != "Controls" && t.name != "Decals" && t.name != "CrossHair")
 				open.Add(t.name);
 		Host.Print("popups: " + string.Join(", ", open));
+		// What each open popup shows: its children's texts and images, and which others (locks) are on.
+		foreach (string name in open)
+		{
+			List<string> parts = new List<string>();
+			foreach (Transform c in GameScene.UiRoot.transform.Find(name))
+			{
+				Text text = c.GetComponent<Text>();
+				Image image = c.GetComponent<Image>();
+				if (!c.gameObject.activeSelf || (text != null && string.IsNullOrEmpty(text.text)))
+					continue;
+				parts.Add(c.name + (text != null ? ": " + text.text : image != null ? ": " + (image.sprite != null ? image.sprite.name : "none") : " on"));
+			}
+			if (parts.Count > 0)
+				Host.Print(name + ": " + string.Join(", ", parts));
+		}
 		foreach (Text t in GameScene.UiRoot.transform.Find("HUD").GetComponentsInChildren<Text>())
 			if (!string.IsNullOrEmpty(t.text))
 				Host.Print("hud " + t.name + ": " + t.text);
