@@ -209,8 +209,7 @@ public static partial class GameScene
 		return ai;
 	}
 
-	// Four checkpoints across the street, x = 50..200 (RaceEvent only ever picks among the first
-	// three); the timer prefab starts at 60 s.
+	// Four checkpoints across the street, x = 50..200; the timer prefab starts at 60 s.
 	static void BuildRace()
 	{
 		GameObject timer = Root("RaceTimer");
@@ -228,8 +227,7 @@ public static partial class GameScene
 		}
 	}
 
-	// Package places beside the street at x = 40, 110, 170, 240 (PackageEvent only ever picks among
-	// the first three); the suitcase brings 1-3 guards.
+	// Package places beside the street at x = 40, 110, 170, 240; the suitcase brings 1-3 guards.
 	static void BuildPackages()
 	{
 		GameObject suitcase = Root("Suitcase");

@@ -203,6 +203,7 @@ public class AiCombat : MonoBehaviour {
 						if( ShootingBurstTimer>BurstTime||(!ShootBurst&&ShootingBurstTimer>0.1f ))
 						{
 							ShootingBurstTimer=0;
+							ShootingBurst=false;
 							SUI.AI_StopBurst();
 						}
 					}

@@ -159,7 +159,7 @@ public class AiManager : MonoBehaviour
 				PedestrianAnimationComponent["death forward"].time = 10f;
 				
 				PedestrianAnimationComponentLOD.Play("death forward");
-				PedestrianAnimationComponentLOD.clip = PedestrianAnimationComponent.GetClip("death forward");
+				PedestrianAnimationComponentLOD.clip = PedestrianAnimationComponentLOD.GetClip("death forward");
 				PedestrianAnimationComponentLOD["death forward"].time = 10f;
 			}
 			
@@ -512,8 +512,7 @@ public class AiManager : MonoBehaviour
 		HealthOrVehicleArmor = OriginalHealthOrVehicleArmor;
 		if (IsVehicle == false)
 		{	
-			GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX;
-			GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationZ;
+			GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
 		}
 	}
 	

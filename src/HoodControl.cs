@@ -109,8 +109,9 @@ public class HoodControl : MonoBehaviour
 
         if (AlphaPlane != null)
         {
-            // A fresh material copy is made on every call; the resource must exist at
-            // Gangsters/HoodTeam_1 or Gangsters/HoodTeam_2.
+            // A fresh material copy is made on every call and the one before is destroyed; the
+            // resource must exist at Gangsters/HoodTeam_1 or Gangsters/HoodTeam_2.
+            Destroy(AlphaPlane.material);
             AlphaPlane.material = (Material)Instantiate(Resources.Load("Gangsters/HoodTeam_" + NewTeam, typeof(Material)));
         }
         foreach (Transform child in this.transform)

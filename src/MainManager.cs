@@ -130,7 +130,7 @@ public class MainManager : MonoBehaviour
         CloseMiniMap();
         LoadingScreen.SetActive(true);
 
-        // Handlers are added each time StartGame runs and are never removed here.
+        // Handlers are added each time StartGame runs; OnDestroy removes them.
         AdmobAdAgent.OnAdShown += OnBannerShow;
         AdmobAdAgent.OnReceiveAd += OnBannerReceived;
         AdmobAdAgent.OnFailedToReceiveAd += OnAdFailed;
@@ -198,6 +198,13 @@ public class MainManager : MonoBehaviour
     private void OnBannerShow()
     {
         Debug.Log("Banner activated and showing");
+    }
+
+    void OnDestroy()
+    {
+        AdmobAdAgent.OnAdShown -= OnBannerShow;
+        AdmobAdAgent.OnReceiveAd -= OnBannerReceived;
+        AdmobAdAgent.OnFailedToReceiveAd -= OnAdFailed;
     }
 
 

@@ -21,12 +21,12 @@ public class PackageEvent : MonoBehaviour {
 	public void StartPackageRound()
 	{
 		EarlyQuitbool = false;
-		wichPlace = Random.Range (0, packagePlaces.Length - 1);
-		spawnedItem = Instantiate (suitCases[Random.Range(0, suitCases.Length - 1)], packagePlaces [wichPlace].transform.position, packagePlaces [wichPlace].transform.rotation) as GameObject;
+		wichPlace = Random.Range (0, packagePlaces.Length);
+		spawnedItem = Instantiate (suitCases[Random.Range(0, suitCases.Length)], packagePlaces [wichPlace].transform.position, packagePlaces [wichPlace].transform.rotation) as GameObject;
 	}
 	public void Destination()
 	{
-		destNumber = Random.Range (0, packagePlaces.Length - 1);
+		destNumber = Random.Range (0, packagePlaces.Length);
 		// Rerolls by recursion until the destination differs from the pickup place.
 		if (destNumber == wichPlace) {
 			Destination ();

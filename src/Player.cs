@@ -78,8 +78,7 @@ public class Player : MonoBehaviour {
         SetControls(1, 3);
     }
     /// <summary>
-    /// Only weapons 2 to 7 are checked here; the unlock flags for 8 to 12 are never read by this
-    /// method.
+    /// Weapons 2 to 10 are checked here; the unlock flags for 11 and 12 have no weapon field.
     /// </summary>
     public void AddAllOwnedWeapons() {
         if (Weapon_2_Unlocked) {
@@ -94,6 +93,12 @@ public class Player : MonoBehaviour {
             SpawnWeapon(6);
         } if (Weapon_7_Unlocked) {
             SpawnWeapon(7);
+        } if (Weapon_8_Unlocked) {
+            SpawnWeapon(8);
+        } if (Weapon_9_Unlocked) {
+            SpawnWeapon(9);
+        } if (Weapon_10_Unlocked) {
+            SpawnWeapon(10);
         }
     }
 

@@ -29,7 +29,7 @@ public class RaceEvent : MonoBehaviour {
 
 	public void NextCheckPoint()
 	{
-		checkNumber = Random.Range (0, checkPoints.Length - 1);
+		checkNumber = Random.Range (0, checkPoints.Length);
 		checkPoints [checkNumber].transform.gameObject.SetActive (true);
 		nextCheckPoint = checkPoints [checkNumber];
 		// Deferred 0.1 s so it runs after the just-activated checkpoint's Start.

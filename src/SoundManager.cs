@@ -80,8 +80,8 @@ public class SoundManager : MonoBehaviour
 	
 	public void PlayCarHonk()
 	{
-		AS.PlayOneShot(CarHonkSound);
-		AS.volume = 0.2f;
+		AS.PlayOneShot(CarHonkSound, 0.2f);
+		AS.volume = 1f;
 	}
 	
 	public void PlayBulletImpactConcrete()
@@ -123,7 +123,7 @@ public class SoundManager : MonoBehaviour
 	public void PlayFootSteps()
 	{
 		ASfootsteps.PlayOneShot(FootStepsSound);
-		AS.volume = 1f;
+		ASfootsteps.volume = 1f;
 	}
 	
 	public void PlayLowEnergy()

@@ -176,6 +176,7 @@ public class TPSCamera : MonoBehaviour
 					targDistV = new Vector3 (-distVZoom.x, distVZoom.y, distVZoom.z);
 				}
 			}
+			curDistV = Vector3.Lerp (curDistV, targDistV, Time.deltaTime * curDistVSmooth);
 			curXRot = Mathf.LerpAngle (curXRot, targXRot, Time.deltaTime * 20);
 		} 
 		else 
@@ -224,13 +225,14 @@ public class TPSCamera : MonoBehaviour
 		}
 		Camera.main.fieldOfView = Mathf.Lerp (zoomFov, defFov, zoomLevel);
 
-		// The look rotation points from the target back to the camera, so 180 is added to yaw.
+		// The look rotation points from one unit above the target (its body, as an AI aims) back to
+		// the camera, so 180 is added to yaw and its pitch is turned around (wrapped to -180..180).
 		// Pitch is raised by 1, or by 2 in a shootout.
 		if (user_input.Locking != null) {
-			Quaternion lookQuat = Quaternion.LookRotation (transform.position - new Vector3 (user_input.Locking.position.x, user_input.Locking.position.y, user_input.Locking.position.z));
+			Quaternion lookQuat = Quaternion.LookRotation (transform.position - new Vector3 (user_input.Locking.position.x, user_input.Locking.position.y + 1, user_input.Locking.position.z));
 			x = lookQuat.eulerAngles.y;
 			x += 180;
-			y = lookQuat.eulerAngles.z;
+			y = Mathf.DeltaAngle (lookQuat.eulerAngles.x, 0);
 			if(Player.instance.IsInShootout) y += 2;
 			else y++;
 		}

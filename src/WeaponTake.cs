@@ -17,8 +17,6 @@ public class WeaponTake : MonoBehaviour
 
         userInput = col.transform.GetComponent<SetupAndUserInput>();
         plAtts = userInput.GetComponent<PlayerAtts>();
-        // Shown on every stay call, even when the HUD refuses the gun.
-        plAtts.hud.ChangeInfoText("You picked up: " +  GetComponent<GunAtt>().weaponName, 0.2f);
         
         if (!userInput.IsAI)
         {
@@ -26,6 +24,7 @@ public class WeaponTake : MonoBehaviour
             // list is left unchanged.
             if (plAtts.hud.AddGoToMenu(gameObject) != -1) // if can add to inv
             {
+                plAtts.hud.ChangeInfoText("You picked up: " +  GetComponent<GunAtt>().weaponName, 0.2f);
                 plAtts.Guns.Add(gameObject);
                 if (gameObject.GetComponent<GunAtt>())
                 {
@@ -41,6 +40,7 @@ public class WeaponTake : MonoBehaviour
         else
         {
             // An AI takes the gun without any HUD check.
+            plAtts.hud.ChangeInfoText("You picked up: " +  GetComponent<GunAtt>().weaponName, 0.2f);
             plAtts.Guns.Add(gameObject);
             if (gameObject.GetComponent<GunAtt>())
             {

@@ -206,6 +206,12 @@ public class CarTests
 		Assert.True(taken[0] == null);
 		Assert.Equal(new[] { taken[1], taken[2] }, Play.Main.PlayerCars);
 		Assert.All(Play.Main.PlayerCars, c => Assert.True(c != null));
+
+		// The older kept car, entered again from the list, is the one stopped and left.
+		Play.Player.transform.position = taken[1].transform.position + new Vector3(0, 0, 2);
+		p.Do("click Player EnterClosestCar", "click Player EnterClosestCar", "wait 0.1");
+		Assert.False(taken[1].GetComponent<RCCCarControllerV2>().enabled);
+		Assert.InRange(Vector3.Distance(Play.Player.transform.position, taken[1].transform.position), 1.9f, 2.2f);
 		NoException(p);
 	}
 
@@ -273,6 +279,12 @@ public class CarTests
 		p.Do("wait 4.2", "hold Gas", "wait 2", "release Gas", "wait 0.1");
 		Assert.True(gangster.Dead);
 		Assert.Equal(1, Piles());
+
+		// Far away, the downed pedestrian switches off and stands up again, upright.
+		Place(car, fast.transform.position.x, 0.5f, -300, 0);
+		p.Do("wait 1");
+		Assert.False(fast.CrashedOrStopped);
+		Assert.Equal(RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ, fast.GetComponent<Rigidbody>().constraints);
 		NoException(p);
 	}
 }

@@ -236,16 +236,34 @@ public class MissionAndShopTests
 		NoException(p);
 	}
 
-	// Rule: quitting after pickup also clears the destination.
+	// Rule: quitting after pickup also clears the destination; every place, the last one too, serves
+	// as pickup and as destination, never both in one round.
 	[Fact]
 	public void PackageQuitAfterPickupClearsTheDestination()
 	{
-		Play p = Play.Started().Do("click Player StartMission_Package", "wait 0.1", "click MainManager CloseAllMenus");
-		Play.Player.transform.position = GameObject.Find("Suitcase(Clone)").transform.position;
-		p.Do("wait 0.1", "click Player QuitMission_Package", "wait 0.1");
-		Assert.Equal(50, Cash);
-		Assert.Null(GameObject.Find("Destination(Clone)"));
-		Assert.Empty(bl_MiniMapItem.ItemsWithIcons);
+		Play p = Play.Started();
+		Vector3 last = Go("PackagePlaces").GetComponent<PackageEvent>().packagePlaces[3].position;
+		bool pickedLast = false, deliveredLast = false;
+		int rounds = 0;
+		while (rounds < 40 && !(pickedLast && deliveredLast))
+		{
+			rounds++;
+			Play.Player.transform.position = Vector3.zero;
+			p.Do("click Player StartMission_Package", "wait 0.1", "click MainManager CloseAllMenus");
+			Vector3 at = GameObject.Find("Suitcase(Clone)").transform.position;
+			Play.Player.transform.position = at;
+			p.Do("wait 0.1");
+			Vector3 dest = GameObject.Find("Destination(Clone)").transform.position;
+			Assert.NotEqual(at, dest);
+			pickedLast |= at == last;
+			deliveredLast |= dest == last;
+			p.Do("click Player QuitMission_Package", "wait 0.1", "click MainManager CloseAllMenus");
+			Assert.Equal(50 * rounds, Cash);
+			Assert.Null(GameObject.Find("Destination(Clone)"));
+			Assert.Empty(bl_MiniMapItem.ItemsWithIcons);
+		}
+		Assert.True(pickedLast && deliveredLast);
+		NoException(p);
 	}
 
 	// Rule: running out of time fails the race without pay; quitting then ends it.
@@ -266,7 +284,8 @@ public class MissionAndShopTests
 	}
 
 	// Rule: a quit race leaves no checkpoint on; each later race has all its checks and adds to its own timer;
-	// a checkpoint the car stands in at the start counts at once, adds its 20 s and gets no marker.
+	// a checkpoint the car stands in at the start counts at once, adds its 20 s and gets no marker; the last
+	// checkpoint is picked too.
 	[Fact]
 	public void RaceAfterAQuitRaceRunsAlike()
 	{
@@ -275,13 +294,15 @@ public class MissionAndShopTests
 		DriveThrough(p, race.nextCheckPoint.gameObject);
 		p.Do("click Player QuitMission_Race", "wait 0.1", "click MainManager CloseAllMenus");
 		Assert.DoesNotContain(race.checkPoints, c => c.gameObject.activeSelf);
-		GameObject stoodIn = Go("CheckPoint_1");
+		GameObject stoodIn = Go("CheckPoint_1"), last = Go("CheckPoint_4");
 		int startsInside = 0;
-		for (int i = 0; i < 12 && (i < 3 || startsInside == 0); i++)
+		bool lastPicked = false;
+		for (int i = 0; i < 40 && (i < 3 || startsInside == 0 || !lastPicked); i++)
 		{
 			Play.Player.PlayerCar.transform.position = stoodIn.transform.position + Vector3.up * 0.5f;
 			p.Do("click Player StartMission_Race");
 			bool inside = race.nextCheckPoint.gameObject == stoodIn;
+			lastPicked |= race.nextCheckPoint.gameObject == last;
 			p.Do("wait 0.2", "click MainManager CloseAllMenus");
 			TimerScript timer = GameObject.Find("RaceTimer(Clone)").GetComponent<TimerScript>();
 			Assert.Single(race.checkPoints, c => c.gameObject.activeSelf);
@@ -301,7 +322,7 @@ public class MissionAndShopTests
 			}
 			p.Do("click Player QuitMission_Race", "wait 0.1", "click MainManager CloseAllMenus");
 		}
-		Assert.True(startsInside > 0);
+		Assert.True(startsInside > 0 && lastPicked);
 		NoException(p);
 	}
 

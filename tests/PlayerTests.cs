@@ -32,6 +32,10 @@ public class PlayerTests
 		p.Do("button Aim", "wait 1");
 		Assert.True(Camera.main.fieldOfView < 40);
 		Assert.Equal("Pedestrian_2", Play.Player.GetComponent<SetupAndUserInput>().Locking.name);
+		Transform locked = Find("Pedestrian_2").transform, view = Camera.main.transform;
+		locked.position += new Vector3(0, 4, 0);
+		p.Do("wait 1");
+		Assert.True(Vector3.Dot(view.forward, (locked.position + Vector3.up - view.position).normalized) > 0.999f);
 
 		GameObject g = Find("Gangster_2_2");
 		Play.Player.transform.position = g.transform.position + new Vector3(0, 0, 20);
@@ -81,7 +85,7 @@ public class PlayerTests
 		Assert.Equal("29", Hud("ClipText"));
 		Assert.NotEqual(aim, Atts.target.localPosition);
 		Assert.Equal(1, ped.GetComponent<AiManager>().HealthOrVehicleArmor);
-		Near(ped.transform.position + new Vector3(0, 1.4f, 0), Play.Main.ImpactArray_4[0].transform.position, 0.6f);
+		Near(ped.transform.position + new Vector3(0, 0.8f, 0), Play.Main.ImpactArray_4[0].transform.position, 0.6f);
 		Assert.Contains("sound: Mp5Shot", p.Log);
 		Assert.Contains("sound: BodyHit", p.Log);
 		p.Do("key R", "wait 0.1");

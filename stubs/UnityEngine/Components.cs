@@ -105,7 +105,7 @@ namespace UnityEngine
 
 		public void Stop() { m_Playing = false; }
 
-		public void PlayOneShot(AudioClip clip)
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 			if (clip == null)
 			{
